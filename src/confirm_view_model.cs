@@ -295,7 +295,8 @@ namespace bgs_rfa_to_model
             set
             {
                 _is_tranform_checked = value;
-
+                Properties.Settings.Default.Is_Transform_Checked = value;
+                Properties.Settings.Default.Save();
                 base.OnPropertyChanged(nameof(Is_Transform_Checked));
             }
         }
@@ -371,6 +372,7 @@ namespace bgs_rfa_to_model
         public void Load_Settings()
         {
             string msg;
+            this.compiler = new settings_compiler(Settings_Path);
             if(compiler.compile_file(out msg))
             {
 
