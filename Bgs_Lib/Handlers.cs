@@ -12,7 +12,7 @@ namespace Bgs_Lib
     /// </summary>
     public class Log_Handler
     {
-        public static readonly string log_path = Path.Combine(Path.GetTempPath(), "bgs_log.txt");
+        private static readonly string log_path = Path.Combine(Path.GetTempPath(), "bgs_log.txt");
 
         public void log_msg(string msg)
         {

@@ -12,7 +12,7 @@ namespace bgs_rfa_to_model.tests
     /// </summary>
     public class temp_folder
     {
-        public readonly string path = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "site")).FullName;
+        public readonly string path = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
 
         public string file(string name, string text)
         {

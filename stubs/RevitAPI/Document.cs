@@ -69,9 +69,10 @@ namespace Autodesk.Revit.DB
             FamilySymbol symbol = new FamilySymbol(this, family) { Name = family.Name };
             foreach (string line in File.ReadLines(filename).Where(l => l.Contains(" parameter ")))
             {
-                int kind_end = line.IndexOf(" parameter "), value_start = line.IndexOf(" = ");
-                Parameter p = new Parameter { name = line.Substring(kind_end + 11, value_start - kind_end - 11), value = line.Substring(value_start + 3) };
-                (line.StartsWith("instance") ? family.instance_parameters : symbol.parameters).Add(p);
+                string[] kind_and_rest = line.Split(new[] { " parameter " }, 2, StringSplitOptions.None);
+                string[] name_and_value = kind_and_rest[1].Split(new[] { " = " }, 2, StringSplitOptions.None);
+                Parameter p = new Parameter { name = name_and_value[0], value = name_and_value[1] };
+                (kind_and_rest[0] == "instance" ? family.instance_parameters : symbol.parameters).Add(p);
             }
             return true;
         }
