@@ -247,7 +247,7 @@ namespace Autodesk.Revit.Creation
 
         public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView)
         {
-            return new ReferencePlane(document, bubbleEnd, freeEnd, cutVec);
+            return new ReferencePlane(document);
         }
 
         /// <summary>

@@ -93,25 +93,14 @@ namespace Autodesk.Revit.DB
         internal ReferencePlane plane;
     }
 
+    /// <summary>
+    /// a plane that hosts instances; its own geometry is not kept
+    /// </summary>
     public class ReferencePlane : Element
     {
-        private XYZ bubble_end, free_end, cut_vector;
-
-        internal ReferencePlane(Document document, XYZ bubble_end, XYZ free_end, XYZ cut_vector) : base(document)
-        {
-            this.bubble_end = bubble_end;
-            this.free_end = free_end;
-            this.cut_vector = cut_vector;
-        }
+        internal ReferencePlane(Document document) : base(document) { }
 
         public Reference GetReference() => new Reference { plane = this };
-
-        internal override void transform(Func<XYZ, XYZ> point, Func<XYZ, XYZ> direction)
-        {
-            bubble_end = point(bubble_end);
-            free_end = point(free_end);
-            cut_vector = direction(cut_vector);
-        }
     }
 
     public class Family : Element
