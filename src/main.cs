@@ -255,7 +255,11 @@ namespace bgs_rfa_to_model
 
 
                     Family family = null;
-                    model_document.LoadFamily(rfa, out family);
+                    if (!model_document.LoadFamily(rfa, out family))
+                    {
+                        //a family of that name is already in the project (from the template): use it
+                        family = new FilteredElementCollector(model_document).OfClass(typeof(Family)).Cast<Family>().First(f => f.Name == Path.GetFileNameWithoutExtension(rfa));
+                    }
                     FamilySymbol symbol = null;
                     foreach (var id in family.GetFamilySymbolIds())
                     {

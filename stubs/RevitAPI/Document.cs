@@ -124,6 +124,26 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    /// <summary>
+    /// the document's elements, narrowed by class
+    /// </summary>
+    public class FilteredElementCollector : IEnumerable<Element>
+    {
+        private IEnumerable<Element> elements;
+
+        public FilteredElementCollector(Document document) { elements = document.elements.Values; }
+
+        public FilteredElementCollector OfClass(Type type)
+        {
+            elements = elements.Where(type.IsInstanceOfType);
+            return this;
+        }
+
+        public IEnumerator<Element> GetEnumerator() => elements.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
     public class Parameter
     {
         internal string name;
