@@ -285,7 +285,6 @@ namespace bgs_rfa_to_model
                         rp.Name = String_Handler.guid_string;
 
                         FamilyInstance new_instance = model_document.Create.NewFamilyInstance(rp.GetReference(), start, initial_facing, symbol);
-                        Transform fam_transform = new_instance.GetTransform();
 
 
                         var id_group = new List<ElementId> { rp.Id };

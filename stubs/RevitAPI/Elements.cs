@@ -45,12 +45,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Transform
-    {
-        public XYZ Origin { get; internal set; }
-        public XYZ BasisX { get; internal set; }
-    }
-
     public class ElementId
     {
         public ElementId(int id) { IntegerValue = id; }
@@ -144,8 +138,6 @@ namespace Autodesk.Revit.DB
         }
 
         public FamilySymbol Symbol { get; }
-
-        public Transform GetTransform() => new Transform { Origin = location, BasisX = facing };
 
         internal override void transform(Func<XYZ, XYZ> point, Func<XYZ, XYZ> direction)
         {
