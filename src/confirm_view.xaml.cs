@@ -57,9 +57,9 @@ namespace bgs_rfa_to_model
 
         public void Email_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process test = new System.Diagnostics.Process();
-            test.StartInfo.FileName = @"mailto:support@converter.example?subject=BGS revit converterl&body=Enter your message : ";
-            test.Start();
+            System.Diagnostics.Process mail_process = new System.Diagnostics.Process();
+            mail_process.StartInfo.FileName = @"mailto:support@converter.example?subject=BGS revit converterl&body=Enter your message : ";
+            mail_process.Start();
         }
 
         public void Dispose()
