@@ -55,9 +55,9 @@ namespace bgs_rfa_to_model
 
             IEnumerable<string> out_files_path;
 
-            var message_log = IO_Handler.try_select_directories(out out_files_path);
+            var is_folder_selected = IO_Handler.try_select_directories(out out_files_path);
 
-            if (message_log == false)
+            if (is_folder_selected == false)
             {
 
                 message = "Error selecting the folder with dwgs";
